@@ -1,0 +1,10 @@
+namespace sql_otdelenie.Classes
+{
+    class AppClosing
+    {
+        public void ServerClosing()
+        {
+            InternetChecking.OK();
+        }
+    }
+}
