@@ -48,10 +48,10 @@ namespace sql_otdelenie.Classes
                     MessageBox.Show("Не удалось зафиксировать действие", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
                 case "Login":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("Login")}' вошёл в систему.");
+                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' вошёл в систему.");
                     break;
                 case "Reg":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("Login")}' зарегистрировался в системе.");
+                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировался в системе.");
                     break;
                 case "Change PW":
                     tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' поменял пароль.");

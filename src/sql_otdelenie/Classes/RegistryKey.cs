@@ -13,7 +13,7 @@ namespace sql_otdelenie.Classes
         /// </summary>
         public static string GetRegistryKey(string key)
         {
-            return (string)Microsoft.Win32.Registry.GetValue(registryPath, key, string.Empty);
+            return (string)Microsoft.Win32.Registry.GetValue(registryPath, key, string.Empty) ?? string.Empty;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace sql_otdelenie.Windows
 
         private void Border_Loaded(object sender, RoutedEventArgs e)
         {
-            lblUsername.Content = System.Convert.ToString(RegistryKey.GetRegistryKey("Login"));
+            lblUsername.Content = System.Convert.ToString(RegistryKey.GetRegistryKey("LastUser"));
 
         }
 
