@@ -168,7 +168,7 @@ namespace MaterialDesignThemes.Wpf
     }
 
     /// <summary>
-    /// Hint: a TextBox or PasswordBox shows it as its background while it is empty.
+    /// Hint: a TextBox, PasswordBox or editable ComboBox shows it as its background while it is empty.
     /// </summary>
     public static class HintAssist
     {
@@ -190,6 +190,22 @@ namespace MaterialDesignThemes.Wpf
             {
                 passwordBox.PasswordChanged += (sender, args) => ShowHint(passwordBox, passwordBox.Password);
                 ShowHint(passwordBox, passwordBox.Password);
+            }
+            else if (element is ComboBox comboBox)
+            {
+                // An editable ComboBox's own background lies under its template's text box, whose content
+                // host is what shows: the hint goes there once the templates are applied.
+                comboBox.Loaded += (sender, args) =>
+                {
+                    var editableTextBox = (TextBox)comboBox.Template.FindName("PART_EditableTextBox", comboBox);
+                    editableTextBox.ApplyTemplate();
+                    if (editableTextBox.Template.FindName("PART_ContentHost", editableTextBox) is Control host)
+                    {
+                        SetHint(host, GetHint(comboBox));
+                        editableTextBox.TextChanged += (textSender, textArgs) => ShowHint(host, editableTextBox.Text);
+                        ShowHint(host, editableTextBox.Text);
+                    }
+                };
             }
         }
 
