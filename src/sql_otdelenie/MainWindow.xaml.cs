@@ -75,35 +75,42 @@ namespace sql_otdelenie
         }
         async void Updater()
         {
-            using (HttpClient client = new HttpClient())
+            try
             {
-                if (InternetChecking.OK())
+                using (HttpClient client = new HttpClient())
                 {
-                    string lastVersion = await HttpResponse("http://updates.example/data.php?entryKey=version");
-
-                    if (this.currentVersion != lastVersion)
+                    if (InternetChecking.OK())
                     {
-                        var result = MessageBox.Show("Доступно обновление! Желаете обновить прямо сейчас?", $"Обновление (current version: {this.currentVersion})", MessageBoxButton.YesNo, MessageBoxImage.Question);
-                        switch (result)
-                        {
-                            case MessageBoxResult.Yes:
-                                RegistryKey.SetRegistryKey("Login", "");
-                                RegistryKey.SetRegistryKey("Password", "");
-                                RegistryKey.SetRegistryKey("FirstLaunch", "true");
-                                RegistryKey.SetRegistryKey("LastUser", "");
-                                using (var stream = await client.GetStreamAsync("https://updates.example/sql_otdelenie.exe"))
-                                using (var file = new FileStream("new.exe", FileMode.CreateNew))
-                                    await stream.CopyToAsync(file);
+                        string lastVersion = await HttpResponse("http://updates.example/data.php?entryKey=version");
 
-                                Cmd($"taskkill /f /im \"{exeName}\" && timeout /t 1 && del \"{exePath}\" && ren new.exe \"{exeName}\" && \"{exePath}\"");
-                                break;
+                        if (lastVersion != null && this.currentVersion != lastVersion)
+                        {
+                            var result = MessageBox.Show("Доступно обновление! Желаете обновить прямо сейчас?", $"Обновление (current version: {this.currentVersion})", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                            switch (result)
+                            {
+                                case MessageBoxResult.Yes:
+                                    RegistryKey.SetRegistryKey("Login", "");
+                                    RegistryKey.SetRegistryKey("Password", "");
+                                    RegistryKey.SetRegistryKey("FirstLaunch", "true");
+                                    RegistryKey.SetRegistryKey("LastUser", "");
+                                    using (var stream = await client.GetStreamAsync("https://updates.example/sql_otdelenie.exe"))
+                                    using (var file = new FileStream("new.exe", FileMode.Create))
+                                        await stream.CopyToAsync(file);
+
+                                    Cmd($"taskkill /f /im \"{exeName}\" && timeout /t 1 && del \"{exePath}\" && ren new.exe \"{exeName}\" && \"{exePath}\"");
+                                    break;
+                            }
                         }
                     }
+                    else
+                    {
+                        MessageBox.Show("Интернет соединение не доступно, невозможно проверить наличие обновления.\n", "Упс...", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    }
                 }
-                else
-                {
-                    MessageBox.Show("Интернет соединение не доступно, невозможно проверить наличие обновления.\n", "Упс...", MessageBoxButton.OK, MessageBoxImage.Hand);
-                }
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Не удалось проверить наличие обновления или загрузить его, пожалуйста попробуйте позже.\n", "Упс...", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
 

@@ -37,9 +37,17 @@ namespace Microsoft.Office.Interop.Word
 
         public bool Visible { get; set; }
 
+        /// <summary>
+        /// Closes the open document without saving it.
+        /// </summary>
         public void Quit()
         {
             ActiveDocument?.Close();
+        }
+
+        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
+        {
+            Quit();
         }
     }
 
@@ -57,7 +65,7 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public Document Open(object FileName)
         {
-            return Activate(new Document((string)FileName, (string)FileName));
+            return Activate(new Document((string)FileName));
         }
 
         public Document Open(ref object FileName, ref object ConfirmConversions, ref object ReadOnly, ref object AddToRecentFiles,
@@ -73,7 +81,7 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public Document Add(object Template)
         {
-            return Activate(new Document(Template as string, null));
+            return Activate(new Document(Template as string));
         }
 
         public Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible)
@@ -93,13 +101,12 @@ namespace Microsoft.Office.Interop.Word
     {
         private MemoryStream _stream;
         private WordprocessingDocument _package;
-        private string _fileName;
 
-        public Document() : this(null, null)
+        public Document() : this(null)
         {
         }
 
-        internal Document(string template, string fileName)
+        internal Document(string template)
         {
             if (template == null)
             {
@@ -111,7 +118,6 @@ namespace Microsoft.Office.Interop.Word
             {
                 Load(File.ReadAllBytes(template));
             }
-            _fileName = fileName;
         }
 
         internal Application Application { get; set; }
@@ -122,17 +128,11 @@ namespace Microsoft.Office.Interop.Word
 
         public Range Content => new Range(Body);
 
-        public void Save()
-        {
-            SaveAs(_fileName);
-        }
-
         public void SaveAs(object FileName)
         {
             _package.Dispose();
             byte[] bytes = _stream.ToArray();
             File.WriteAllBytes((string)FileName, bytes);
-            _fileName = (string)FileName;
             Load(bytes);
         }
 

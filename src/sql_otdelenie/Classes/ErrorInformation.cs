@@ -15,7 +15,7 @@ namespace sql_otdelenie.Classes
                 EnableSsl = true
             };
 
-            System.Net.NetworkCredential credentials = new System.Net.NetworkCredential("error-sender@mail.example", "<SMTP_PASSWORD>");
+            System.Net.NetworkCredential credentials = new System.Net.NetworkCredential("error-sender@mail.example", System.Configuration.ConfigurationManager.AppSettings["ErrorSenderPassword"]);
             client.Credentials = credentials;
 
             System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress("error-sender@mail.example", RegistryKey.GetRegistryKey("LastUser"));
@@ -33,7 +33,14 @@ namespace sql_otdelenie.Classes
             message.BodyEncoding = Encoding.UTF8;
             message.IsBodyHtml = false;
 
-            client.Send(message);
+            // Отправка отчёта не должна прерывать обработку ошибки: сообщение пользователю показывает вызвавшая страница.
+            try
+            {
+                client.Send(message);
+            }
+            catch (System.Exception)
+            {
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace sql_otdelenie.Pages
             try
             {
                 report();
-                MessageBox.Show($"Отчёт по {students} студентам успешно сформирован в файле d:\\test.docx", "Выполнено", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show($"Отчёт по {students} студентам успешно сформирован на диске d:\\ в новом файле по шаблону test.docx, в имени файла указаны время и дата", "Выполнено", MessageBoxButton.OK, MessageBoxImage.Information);
             }
             catch (Exception)
             {

@@ -186,8 +186,14 @@ public partial class PrikaziGroup
             groupCommand.Parameters.AddWithValue("Nom_sod_prik", _resultSod.ToString());
             groupCommand.Parameters.AddWithValue("N_prik", "№" + txtNomerPrik.Text.Trim());
             groupCommand.Parameters.AddWithValue("Id_gr", _resultGr.ToString());
-            prikCommand.ExecuteNonQuery();
-            groupCommand.ExecuteNonQuery();
+            using (var transaction = _dbConnection.GetConnection().BeginTransaction())
+            {
+                prikCommand.Transaction = transaction;
+                groupCommand.Transaction = transaction;
+                prikCommand.ExecuteNonQuery();
+                groupCommand.ExecuteNonQuery();
+                transaction.Commit();
+            }
             _dbConnection.CloseConnection();
 
             _logging.loggingType = "REG Order(GROUP)";

@@ -186,8 +186,14 @@ public partial class PrikaziStud
             studCommand.Parameters.AddWithValue("Nom_sod_prik", _resultSod.ToString());
             studCommand.Parameters.AddWithValue("N_prik", "№" + txtNomerPrik.Text.Trim());
             studCommand.Parameters.AddWithValue("Nom_stud", _resultGr.ToString());
-            prikCommand.ExecuteNonQuery();
-            studCommand.ExecuteNonQuery();
+            using (var transaction = _dbConnection.GetConnection().BeginTransaction())
+            {
+                prikCommand.Transaction = transaction;
+                studCommand.Transaction = transaction;
+                prikCommand.ExecuteNonQuery();
+                studCommand.ExecuteNonQuery();
+                transaction.Commit();
+            }
             _dbConnection.CloseConnection();
 
             _logging.loggingType = "REG Order(STUD)";

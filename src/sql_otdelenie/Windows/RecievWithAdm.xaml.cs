@@ -1,3 +1,5 @@
+using System;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -24,7 +26,7 @@ namespace sql_otdelenie.Windows
             var smtp = new SmtpClient("smtp.mail.ru");
             smtp.UseDefaultCredentials = true;
             smtp.EnableSsl = true;
-            NetworkCredential net = new NetworkCredential("sender@mail.example", "SMTP_PASSWORD");
+            NetworkCredential net = new NetworkCredential("sender@mail.example", ConfigurationManager.AppSettings["SenderPassword"]);
             smtp.Credentials = net;
 
             MailAddress from = new MailAddress("sender@mail.example", Classes.RegistryKey.GetRegistryKey("LastUser"));
@@ -37,7 +39,14 @@ namespace sql_otdelenie.Windows
             m.Body = txtProblem.Text;
             m.BodyEncoding = Encoding.UTF8;
             m.IsBodyHtml = false;
-            smtp.Send(m);
+            try
+            {
+                smtp.Send(m);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Не удалось отправить сообщение администратору, пожалуйста попробуйте позже", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
     }
 }

@@ -111,10 +111,10 @@ namespace sql_otdelenie.Windows
 
         private void regBtn_Click(object sender, RoutedEventArgs e)
         {
-            getUserID();
-
             try
             {
+                getUserID();
+
                 if (String.IsNullOrEmpty(txtUsername.Text.Trim()) || String.IsNullOrEmpty(txtPassword.Password.Trim()) || String.IsNullOrEmpty(txtCodeWord.Text.Trim()))
                 {
                     MessageBox.Show("Пожалуйста проверьте корректность введённых данных", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);

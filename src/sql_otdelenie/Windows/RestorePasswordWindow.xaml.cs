@@ -140,6 +140,7 @@ namespace sql_otdelenie.Windows
             }
             catch (Exception)
             {
+                MessageBox.Show("Восстановление пароля невозможно, произошла ошибка", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -15,36 +15,45 @@ namespace sql_otdelenie.Classes.Reports
         public void GetAdult()
         {
             _dbConnection.OpenConnection();
-            SqlCommand _getAdultByDate = new SqlCommand("SELECT FIO_stud, DR_stud, N_gr FROM Stud, Gruppi WHERE (Gruppi.Id_gr=Stud.Id_gr) and ((DATEDIFF(year, DR_stud, '2022/09/19') > 18) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18) and (MONTH(DR_stud)<MONTH('2022/09/19'))) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18)and (MONTH(DR_stud)=MONTH('2022/09/19')))and (DAY(DR_stud)<=DAY('2022/09/19')))", _dbConnection.GetConnection());
-            SqlDataReader sqlDataReader = _getAdultByDate.ExecuteReader();
-            List<adultList> listResult = new List<adultList>();
-            while (sqlDataReader.Read())
+            Microsoft.Office.Interop.Word.Application WordApp = null;
+            try
             {
-                var temp = Convert.ToDateTime(sqlDataReader[1].ToString());
-                listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = temp.ToString("d"), gr = sqlDataReader[2].ToString() });
+                SqlCommand _getAdultByDate = new SqlCommand("SELECT FIO_stud, DR_stud, N_gr FROM Stud, Gruppi WHERE (Gruppi.Id_gr=Stud.Id_gr) and ((DATEDIFF(year, DR_stud, '2022/09/19') > 18) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18) and (MONTH(DR_stud)<MONTH('2022/09/19'))) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18)and (MONTH(DR_stud)=MONTH('2022/09/19')))and (DAY(DR_stud)<=DAY('2022/09/19')))", _dbConnection.GetConnection());
+                SqlDataReader sqlDataReader = _getAdultByDate.ExecuteReader();
+                List<adultList> listResult = new List<adultList>();
+                while (sqlDataReader.Read())
+                {
+                    var temp = Convert.ToDateTime(sqlDataReader[1].ToString());
+                    listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = temp.ToString("d"), gr = sqlDataReader[2].ToString() });
+                }
+                sqlDataReader.Close();
+
+                WordApp = new Microsoft.Office.Interop.Word.Application();
+
+                object path = @"d:\test.docx";
+                object a = false;
+                object b = System.Type.Missing;
+
+                Microsoft.Office.Interop.Word.Document document = WordApp.Documents.Open(ref path, ref b, ref a, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b);
+                Microsoft.Office.Interop.Word.Table my_table = WordApp.ActiveDocument.Tables[2];
+
+                for (int i = 2; i <= listResult.Count + 1; i++)
+                {
+                    my_table.Rows.Add(ref missingValue);
+                    my_table.Rows[i + 1].Cells[1].Range.Text = (i - 1).ToString();
+                    my_table.Rows[i + 1].Cells[2].Range.Text = listResult[i-2].fio;
+                    my_table.Rows[i + 1].Cells[3].Range.Text = listResult[i-2].gr;
+                    my_table.Rows[i + 1].Cells[4].Range.Text = listResult[i-2].dr;
+                }
+                document.SaveAs(FileName: @"d:\" + DateTime.Now.ToString("HH-mm-ss dd MMMM yyyy ") + "test.docx");
+                document.Close(ref missingValue, ref missingValue, ref missingValue);
             }
-            sqlDataReader.Close();
-
-            Microsoft.Office.Interop.Word.Application WordApp = new Microsoft.Office.Interop.Word.Application();
-
-            object path = @"d:\test.docx";
-            object a = false;
-            object b = System.Type.Missing;
-
-            Microsoft.Office.Interop.Word.Document document = WordApp.Documents.Open(ref path, ref b, ref a, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b);
-            Microsoft.Office.Interop.Word.Table my_table = WordApp.ActiveDocument.Tables[2];
-
-            for (int i = 2; i <= listResult.Count + 1; i++)
+            finally
             {
-                my_table.Rows.Add(ref missingValue);
-                my_table.Rows[i + 1].Cells[1].Range.Text = (i - 1).ToString();
-                my_table.Rows[i + 1].Cells[2].Range.Text = listResult[i-2].fio;
-                my_table.Rows[i + 1].Cells[3].Range.Text = listResult[i-2].gr;
-                my_table.Rows[i + 1].Cells[4].Range.Text = listResult[i-2].dr;
+                object saveChanges = false;
+                WordApp?.Quit(ref saveChanges, ref missingValue, ref missingValue);
+                _dbConnection.CloseConnection();
             }
-            document.Save();
-            document.Close(ref missingValue, ref missingValue, ref missingValue);
-            _dbConnection.CloseConnection();
         }
         object missingValue = Type.Missing;
     }
