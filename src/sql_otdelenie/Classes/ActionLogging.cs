@@ -35,12 +35,12 @@ namespace sql_otdelenie.Classes
         public void LoggingActivation()
         {
             getLastNumber();
-            SqlCommand tableIsEmptyCommand = new SqlCommand("INSERT INTO [Logs] (Id_log, Date_log, Tip_log, user_name, opisanie) values (@Id_log, @Date_log, @Tip_log, @user_name, @opisanie)", _dbConnection.GetConnection());
+            SqlCommand logCommand = new SqlCommand("INSERT INTO [Logs] (Id_log, Date_log, Tip_log, user_name, opisanie) values (@Id_log, @Date_log, @Tip_log, @user_name, @opisanie)", _dbConnection.GetConnection());
 
-            tableIsEmptyCommand.Parameters.AddWithValue("Id_log", nextLastNumber);
-            tableIsEmptyCommand.Parameters.AddWithValue("Date_log", DateTime.Now.ToString("dd MMMM yyyy | HH:mm:ss"));
-            tableIsEmptyCommand.Parameters.AddWithValue("Tip_log", loggingType);
-            tableIsEmptyCommand.Parameters.AddWithValue("user_name", RegistryKey.GetRegistryKey("LastUser"));
+            logCommand.Parameters.AddWithValue("Id_log", nextLastNumber);
+            logCommand.Parameters.AddWithValue("Date_log", DateTime.Now.ToString("dd MMMM yyyy | HH:mm:ss"));
+            logCommand.Parameters.AddWithValue("Tip_log", loggingType);
+            logCommand.Parameters.AddWithValue("user_name", RegistryKey.GetRegistryKey("LastUser"));
 
             switch (loggingType)
             {
@@ -48,22 +48,22 @@ namespace sql_otdelenie.Classes
                     MessageBox.Show("Не удалось зафиксировать действие", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
                 case "Login":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' вошёл в систему.");
+                    logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' вошёл в систему.");
                     break;
                 case "Reg":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировался в системе.");
+                    logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировался в системе.");
                     break;
                 case "Change PW":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' поменял пароль.");
+                    logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' поменял пароль.");
                     break;
                 case "REG Order(GROUP)":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировал новый приказ {description1} на группу {description2}");
+                    logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировал новый приказ {description1} на группу {description2}");
                     break;
                 case "REG Order(STUD)":
-                    tableIsEmptyCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировал новый приказ {description1} на студента {description2}");
+                    logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировал новый приказ {description1} на студента {description2}");
                     break;
             }
-            tableIsEmptyCommand.ExecuteNonQuery();
+            logCommand.ExecuteNonQuery();
             _dbConnection.CloseConnection();
         }
     }

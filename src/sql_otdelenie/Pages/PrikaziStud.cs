@@ -15,7 +15,7 @@ public partial class PrikaziStud
     
     private readonly ErrorInformation _errorInformation = new();
 
-    private readonly UserLevel getUserLever = new();
+    private readonly UserLevel _userLevel = new();
     
     private readonly ActionLogging _logging = new();
     private double _resultSod;
@@ -106,8 +106,8 @@ public partial class PrikaziStud
         try
         {
             _dbConnection.OpenConnection();
-            getUserLever.GetUserLevel();
-            if (getUserLever._resultUserLevel < 4)
+            _userLevel.GetUserLevel();
+            if (_userLevel._resultUserLevel < 4)
             {
                 var blur = new BlurEffect { Radius = 13 };
                 borderPrik.Effect = blur;
