@@ -25,8 +25,7 @@ namespace sql_otdelenie.Classes
             //Присвоение последнего найденного по Id значения атрибуту класса
             _dbConnection.OpenConnection();
             SqlCommand lastIdCommand = new SqlCommand("SELECT TOP 1 Id_log From Logs ORDER BY Id_log Desc", _dbConnection.GetConnection());
-            object temp = lastIdCommand.ExecuteScalar();
-            nextLastNumber = Convert.ToDouble(temp) + 1;
+            nextLastNumber = Convert.ToDouble(lastIdCommand.ExecuteScalar()) + 1;
         }
 
         /// <summary>

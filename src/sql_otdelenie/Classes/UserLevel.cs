@@ -18,8 +18,7 @@ namespace sql_otdelenie.Classes
             _dbConnection.OpenConnection();
             SqlCommand userLevelCommand = new SqlCommand("SELECT user_level FROM login WHERE username = @username", _dbConnection.GetConnection());
             userLevelCommand.Parameters.AddWithValue("username", RegistryKey.GetRegistryKey("LastUser") ?? string.Empty);
-            object temp = userLevelCommand.ExecuteScalar();
-            _resultUserLevel = Convert.ToDouble(temp);
+            _resultUserLevel = Convert.ToDouble(userLevelCommand.ExecuteScalar());
             _dbConnection.CloseConnection();
         }
     }

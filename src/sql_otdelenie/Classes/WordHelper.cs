@@ -51,20 +51,19 @@ namespace sql_otdelenie.Classes
                                 ReplaceWith: missing,Replace: replace);
                 }
 
-                object newFileName = DateTime.Now.ToString("HH-mm-ss dd MMMM yyyy ") + _fileInfo.Name;
-                object newFilePath = Path.Combine(_fileInfo.DirectoryName, (string)newFileName);
+                string newFileName = DateTime.Now.ToString("HH-mm-ss dd MMMM yyyy ") + _fileInfo.Name;
+                object newFilePath = Path.Combine(_fileInfo.DirectoryName, newFileName);
                 application.ActiveDocument.SaveAs(FileName: newFilePath);
                 application.ActiveDocument.Close();
                 application.Quit();
 
                 if (MessageBox.Show("Отчёт успешно сформирован, открыть полученный файл?", "Информация", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
-                    object path = newFilePath;
                     Word.Application wordApp = new Word.Application();
                     Word.Document wordDocument = new Word.Document();
-                    wordDocument = wordApp.Documents.Add(path);
+                    wordDocument = wordApp.Documents.Add(newFilePath);
                     wordApp.Visible = true;
-                    wordDocument.SaveAs(FileName: path);
+                    wordDocument.SaveAs(FileName: newFilePath);
                 }
                 return true;
             }

@@ -58,7 +58,7 @@ namespace sql_otdelenie.Windows
 
         private void Border_Loaded(object sender, RoutedEventArgs e)
         {
-            lblUsername.Content = System.Convert.ToString(RegistryKey.GetRegistryKey("LastUser"));
+            lblUsername.Content = RegistryKey.GetRegistryKey("LastUser");
 
         }
 

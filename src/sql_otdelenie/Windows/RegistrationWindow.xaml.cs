@@ -30,9 +30,8 @@ namespace sql_otdelenie.Windows
 
         private void getUserID()
         {
-            object res_ev = new SqlCommand("SELECT TOP 1 userid FROM login ORDER BY userid Desc",
-                _dbConnection.GetConnection()).ExecuteScalar();
-            _resultUserID = Convert.ToDouble(res_ev) + 1;
+            _resultUserID = Convert.ToDouble(new SqlCommand("SELECT TOP 1 userid FROM login ORDER BY userid Desc",
+                _dbConnection.GetConnection()).ExecuteScalar()) + 1;
         }
 
         private void toggleTheme(object sender, RoutedEventArgs e)

@@ -25,8 +25,7 @@ namespace sql_otdelenie.Classes.Reports
             List<adultList> listResult = new List<adultList>();
             while (sqlDataReader.Read())
             {
-                var temp = Convert.ToDateTime(sqlDataReader[1].ToString());
-                listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = temp.ToString("d"), gr = sqlDataReader[2].ToString() });
+                listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = Convert.ToDateTime(sqlDataReader[1].ToString()).ToString("d"), gr = sqlDataReader[2].ToString() });
             }
             sqlDataReader.Close();
             object missingValue = System.Reflection.Missing.Value;
