@@ -23,18 +23,16 @@ namespace sql_otdelenie.Classes.Reports
                 List<adultList> listResult = new List<adultList>();
                 while (sqlDataReader.Read())
                 {
-                    var temp = Convert.ToDateTime(sqlDataReader[1].ToString());
-                    listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = temp.ToString("d"), gr = sqlDataReader[2].ToString() });
+                    listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = Convert.ToDateTime(sqlDataReader[1].ToString()).ToString("d"), gr = sqlDataReader[2].ToString() });
                 }
                 sqlDataReader.Close();
 
                 WordApp = new Microsoft.Office.Interop.Word.Application();
 
                 object path = @"d:\test.docx";
-                object a = false;
-                object b = System.Type.Missing;
+                object readOnly = false;
 
-                Microsoft.Office.Interop.Word.Document document = WordApp.Documents.Open(ref path, ref b, ref a, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b);
+                Microsoft.Office.Interop.Word.Document document = WordApp.Documents.Open(ref path, ref missingValue, ref readOnly, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue);
                 Microsoft.Office.Interop.Word.Table my_table = WordApp.ActiveDocument.Tables[2];
 
                 for (int i = 2; i <= listResult.Count + 1; i++)

@@ -17,12 +17,11 @@ namespace sql_otdelenie.Classes.Reports
             Microsoft.Office.Interop.Word.Application WordApp = new Microsoft.Office.Interop.Word.Application();
 
             object path = @"d:\test.docx";
-            object a = false;
-            object b = System.Type.Missing;
+            object readOnly = false;
 
             try
             {
-                Microsoft.Office.Interop.Word.Document WordDocs = WordApp.Documents.Open(ref path, ref b, ref a, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b, ref b);
+                Microsoft.Office.Interop.Word.Document WordDocs = WordApp.Documents.Open(ref path, ref missingValue, ref readOnly, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue);
 
                 _dbConnection.OpenConnection();
                 SqlCommand _getMinorByDate = new SqlCommand("SELECT FIO_stud, DR_stud, N_gr FROM Stud, Gruppi WHERE (Gruppi.Id_gr=Stud.Id_gr) and ((DATEDIFF(year, DR_stud, '2022/09/19') < 18) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18) and (MONTH(DR_stud)>MONTH('2022/09/19'))) or ((DATEDIFF(year, DR_stud, '2022/09/19') = 18)and (MONTH(DR_stud)=MONTH('2022/09/19')))and (DAY(DR_stud)>DAY('2022/09/19')))", _dbConnection.GetConnection());
@@ -30,8 +29,7 @@ namespace sql_otdelenie.Classes.Reports
                 List<minorList> listResult = new List<minorList>();
                 while (sqlDataReader.Read())
                 {
-                    var temp = Convert.ToDateTime(sqlDataReader[1].ToString());
-                    listResult.Add(new minorList { fio = sqlDataReader[0].ToString(), dr = temp.ToString("d"), gr = sqlDataReader[2].ToString() });
+                    listResult.Add(new minorList { fio = sqlDataReader[0].ToString(), dr = Convert.ToDateTime(sqlDataReader[1].ToString()).ToString("d"), gr = sqlDataReader[2].ToString() });
                 }
                 sqlDataReader.Close();
                 Microsoft.Office.Interop.Word.Table my_table = WordApp.ActiveDocument.Tables[1];
