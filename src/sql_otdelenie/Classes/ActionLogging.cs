@@ -44,8 +44,10 @@ namespace sql_otdelenie.Classes
             switch (loggingType)
             {
                 case "":
+                default:
                     MessageBox.Show("Не удалось зафиксировать действие", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                    break;
+                    _dbConnection.CloseConnection();
+                    return;
                 case "Login":
                     logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' вошёл в систему.");
                     break;
@@ -62,8 +64,14 @@ namespace sql_otdelenie.Classes
                     logCommand.Parameters.AddWithValue("opisanie", $"[{loggingType}] Пользователь '{RegistryKey.GetRegistryKey("LastUser")}' зарегистрировал новый приказ {description1} на студента {description2}");
                     break;
             }
-            logCommand.ExecuteNonQuery();
-            _dbConnection.CloseConnection();
+            try
+            {
+                logCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                _dbConnection.CloseConnection();
+            }
         }
     }
 }

@@ -9,7 +9,7 @@ namespace sql_otdelenie.Classes
 
         public void SendErrorToAdmin()
         {
-            System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient("smtp.mail.ru")
+            using System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient("smtp.mail.ru")
             {
                 UseDefaultCredentials = true,
                 EnableSsl = true
@@ -21,7 +21,7 @@ namespace sql_otdelenie.Classes
             System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress("error-sender@mail.example", RegistryKey.GetRegistryKey("LastUser"));
             System.Net.Mail.MailAddress to = new System.Net.Mail.MailAddress("error-receiver@mail.example", "Test2");
 
-            System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage(from, to);
+            using System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage(from, to);
 
             System.Net.Mail.MailAddress replyTo = new System.Net.Mail.MailAddress("error-receiver@mail.example");
             message.ReplyToList.Add(replyTo);

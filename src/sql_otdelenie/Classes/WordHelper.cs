@@ -56,11 +56,12 @@ namespace sql_otdelenie.Classes
                 application.ActiveDocument.SaveAs(FileName: newFilePath);
                 application.ActiveDocument.Close();
                 application.Quit();
+                application = null;
 
                 if (MessageBox.Show("Отчёт успешно сформирован, открыть полученный файл?", "Информация", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     Word.Application wordApp = new Word.Application();
-                    Word.Document wordDocument = new Word.Document();
+                    Word.Document wordDocument;
                     wordDocument = wordApp.Documents.Add(newFilePath);
                     wordApp.Visible = true;
                     wordDocument.SaveAs(FileName: newFilePath);
@@ -69,6 +70,9 @@ namespace sql_otdelenie.Classes
             }
             catch (Exception ex)
             {
+                object saveChanges = false;
+                object missing = Type.Missing;
+                application?.Quit(ref saveChanges, ref missing, ref missing);
                 MessageBox.Show(ex.Message);
             }
             return false;

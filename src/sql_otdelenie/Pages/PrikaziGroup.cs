@@ -116,6 +116,7 @@ public partial class PrikaziGroup
                 cmbBoxTypeOfPrik.IsEnabled = false;
                 cmbBoxGroup.IsEnabled = false;
                 btnRegister.IsEnabled = false;
+                _dbConnection.CloseConnection();
                 return;
             }
             _dbConnection.CloseConnection();
@@ -126,6 +127,7 @@ public partial class PrikaziGroup
             errorSendToAdmin();
             MessageBox.Show("Произошла ошибка проверки уровня доступа, доступ к данным закрыт, приложение будет закрыто, пожалуйста попробуйте позже", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Warning);
             Application.Current.Shutdown();
+            return;
         }
 
         try
@@ -150,6 +152,7 @@ public partial class PrikaziGroup
         }
         catch (Exception ex)
         {
+            _dbConnection.CloseConnection();
             _errorText = ex.ToString();
             errorSendToAdmin();
             MessageBox.Show("Возникла ошибка с данными, пожалуйста попробуйте позже", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -209,6 +212,7 @@ public partial class PrikaziGroup
         }
         catch (Exception ex)
         {
+            _dbConnection.CloseConnection();
             _errorText = ex.ToString();
             errorSendToAdmin();
             MessageBox.Show("Возникла проблема с регистрацией, пожалуйста попробуйте позже", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);

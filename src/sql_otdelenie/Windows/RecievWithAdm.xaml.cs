@@ -23,7 +23,7 @@ namespace sql_otdelenie.Windows
 
         private void btnReciev_Click(object sender, RoutedEventArgs e)
         {
-            var smtp = new SmtpClient("smtp.mail.ru");
+            using var smtp = new SmtpClient("smtp.mail.ru");
             smtp.UseDefaultCredentials = true;
             smtp.EnableSsl = true;
             NetworkCredential net = new NetworkCredential("sender@mail.example", ConfigurationManager.AppSettings["SenderPassword"]);
@@ -31,7 +31,7 @@ namespace sql_otdelenie.Windows
 
             MailAddress from = new MailAddress("sender@mail.example", Classes.RegistryKey.GetRegistryKey("LastUser"));
             MailAddress to = new MailAddress("receiver@mail.example", "Test2");
-            MailMessage m = new MailMessage(from, to);
+            using MailMessage m = new MailMessage(from, to);
             MailAddress replyTo = new MailAddress("receiver@mail.example");
             m.ReplyToList.Add(replyTo);
             m.Subject = TypeOfWork.Text;

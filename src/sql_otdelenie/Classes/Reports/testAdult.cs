@@ -28,6 +28,7 @@ namespace sql_otdelenie.Classes.Reports
                 listResult.Add(new adultList { fio = sqlDataReader[0].ToString(), dr = Convert.ToDateTime(sqlDataReader[1].ToString()).ToString("d"), gr = sqlDataReader[2].ToString() });
             }
             sqlDataReader.Close();
+            _dbConnection.CloseConnection();
             object missingValue = System.Reflection.Missing.Value;
 
             Word.Application wordApp = new Word.Application();
